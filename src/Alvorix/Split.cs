@@ -1,0 +1,10 @@
+namespace Alvorix
+{
+    public interface Split
+    {
+    }
+
+    public struct Terminal : Split
+    {
+    }
+}

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -16,12 +15,11 @@ namespace Alvorix
             var level = new Level();
             var world = new World(level);
             var d = level.Dimensions;
-            Func<Room, Vector2, bool> inside = (r, p) => p.X >= r.X && p.X <= r.X + r.Width && p.Y >= r.Y && p.Y <= r.Y + r.Height;
 
             Assert.NotEmpty(level.Rooms);
             Assert.All(level.Rooms, r => Assert.True(r.X >= d.X && r.Y >= d.Y && r.X + r.Width <= d.X + d.Z + 0.001f && r.Y + r.Height <= d.Y + d.W + 0.001f));
             var p = world.RandomPosition();
-            Assert.Contains(level.Rooms, r => inside(r, p));
+            Assert.Contains(level.Rooms, r => p.X >= r.X && p.X <= r.X + r.Width && p.Y >= r.Y && p.Y <= r.Y + r.Height);
             Assert.Equal(new Vector2(0.5f, 0.5f), world.StartPosition);
             Assert.Equal(new Vector2(1.5f, 1.5f), world.StartDirection);
         }

@@ -55,7 +55,7 @@ namespace Alvorix
             // Create a new SpriteBatch, which can be used to draw textures.
             spriteBatch = new SpriteBatch(GraphicsDevice);
 
-            Camera = new Camera(this, new Vector3(world.StartPosition.X, 20.5f, world.StartPosition.Y));
+            Camera = new Camera(this, new Vector3(world.StartPosition.X, 0.5f, world.StartPosition.Y));
             Camera.Yaw = (float) System.Math.Atan2(world.StartDirection.Y, world.StartDirection.X);
             Camera.Initialize();
             

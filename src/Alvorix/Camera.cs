@@ -22,7 +22,7 @@ namespace Alvorix
 
         public override void Initialize()
         {
-            Projection = Matrix.CreatePerspectiveFieldOfView((float)(Math.PI / 4), Game.GraphicsDevice.Viewport.AspectRatio, 0.1f, 1000.0f);            
+            Projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, Game.GraphicsDevice.Viewport.AspectRatio, 0.1f, 1000.0f);            
             UpdateView();
         }
 
@@ -30,7 +30,7 @@ namespace Alvorix
         {
             Dir = Vector3.Transform(Dir, Matrix.CreateFromYawPitchRoll(Yaw, 0, 0));
             Dir.Normalize();
-            View = Matrix.CreateLookAt(Position, Position + Dir, new Vector3(0, 1, 0));
+            View = Matrix.CreateLookAt(Position, Position + Dir, Vector3.Up);
             Yaw = 0;
         }
 

@@ -50,7 +50,7 @@ namespace Alvorix
       float x = (float)(Math.Sin(player.MovingTime.TotalSeconds * 12 - Math.PI) * 5);
 
       var viewport = this.graphicsDevice.Viewport;
-      var pos = new Vector2(viewport.Width / 2 - GunTexture.Width, (float)(this.graphicsDevice.Viewport.Height - GunTexture.Height * 2));
+      var pos = new Vector2(viewport.Width / 2 - GunTexture.Width, viewport.Height - GunTexture.Height * 2);
 
       if (this.lastShot + ShootTextureTime < gameTime.TotalGameTime) {
         this.spriteBatch.Draw(GunTexture, new Rectangle((int)(pos.X + x), (int)pos.Y, GunTexture.Width * 2, GunTexture.Height * 2), Color.White);
@@ -118,7 +118,7 @@ namespace Alvorix
         select e)
       {
         // Calculate vector
-        var dest = enemy.Position - new Vector2(player.Cam.Position.X, player.Cam.Position.Z);
+        var dest = enemy.Position - player.Position;
         var dist = dest.Length();
         var f = Vector2.Normalize(new Vector2(player.Cam.Dir.X, player.Cam.Dir.Z));
 
@@ -137,7 +137,7 @@ namespace Alvorix
       }
 
       // play a random sfx
-      var effect = effects[this.rnd.Next(0, 3)].CreateInstance();
+      var effect = effects[this.rnd.Next(0, effects.Length)].CreateInstance();
       effect.Volume = 0.1f;
       effect.Play();
 

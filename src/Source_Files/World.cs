@@ -389,7 +389,7 @@ namespace Alvorix
 
       var D = M.X * N.Y - M.Y * N.X;
 
-      if (Math.Abs(D - 0) < 0.0001f)
+      if (Math.Abs(D) < 0.0001f)
       {
         return false;
       }

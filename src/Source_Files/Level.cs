@@ -43,7 +43,6 @@ namespace Alvorix
       string s = "";
       if (split is Terminal)
       {
-        s = s ?? "";
       }
       else if(split is Node)
       {

@@ -51,8 +51,6 @@ namespace Alvorix
             vertices[3] = new VertexPositionColorTexture(new Vector3(0.5f, 0, 0), Color.White, new Vector2(1, 1));
             indices = new int[6] { 0, 1, 2, 2, 3, 1 };
 
-            newEffects = new System.Collections.Generic.List<SoundEffectInstance>();
-            playingEffects = new System.Collections.Generic.List<SoundEffectInstance>();
             Grunts      = new SoundEffect[]{ };
             DyingGrunts = new SoundEffect[]{ };
         }

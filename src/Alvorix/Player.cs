@@ -34,9 +34,9 @@ namespace Alvorix
         SpriteBatch batch;
         TimeSpan lastShot;
         Vector2 gunPosition;
-        TimeSpan lastMovementTime;
+        TimeSpan movingTime;
 
-        public TimeSpan MovingTime { get { return lastMovementTime; } }
+        public TimeSpan MovingTime { get { return movingTime; } }
         public Weapon VisibleWeapon { get; set; }
         public World World { get; private set; }
         public AudioListener AudioListener { get; private set; }
@@ -66,12 +66,12 @@ namespace Alvorix
         public void Update(GameTime gameTime, World world)
         {
             if (IsMoving)
-                lastMovementTime += gameTime.ElapsedGameTime;
+                movingTime += gameTime.ElapsedGameTime;
             else
-                lastMovementTime = TimeSpan.Zero;
+                movingTime = TimeSpan.Zero;
 
-            float dif = (float)(0.5 + Math.Sin(lastMovementTime.TotalSeconds * 22) * 0.015);
-            Cam.Position = new Vector3(Cam.Position.X, dif, Cam.Position.Z);
+            float eyeHeight = (float)(0.5 + Math.Sin(movingTime.TotalSeconds * 22) * 0.015);
+            Cam.Position = new Vector3(Cam.Position.X, eyeHeight, Cam.Position.Z);
 
             VisibleWeapon.Update(gameTime, world, this);
             AudioListener.Position = new Vector3(Position.X, 0, Position.Y);

@@ -19,7 +19,7 @@ namespace Alvorix
         public Camera Camera { get; set; }
         World world;
 
-        Microsoft.Xna.Framework.Input.MouseState originalMouseState;
+        MouseState originalMouseState;
         SoundEffect roomNoise;
 
         public Game1()
@@ -67,10 +67,10 @@ namespace Alvorix
 
             world.LoadContent(GraphicsDevice, Content);
             
-            Microsoft.Xna.Framework.Input.Mouse.SetPosition(
+            Mouse.SetPosition(
                 GraphicsDevice.Viewport.Width / 2,
                 GraphicsDevice.Viewport.Height / 2);
-            originalMouseState = Microsoft.Xna.Framework.Input.Mouse.GetState();
+            originalMouseState = Mouse.GetState();
 
             roomNoise = Content.Load<SoundEffect>("SFX/Abbeystein_RoomNoise");
             var instance = roomNoise.CreateInstance();
@@ -114,30 +114,30 @@ namespace Alvorix
             float fwdSpeed = 0;
 
 
-            if (Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Microsoft.Xna.Framework.Input.Keys.A) || Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Microsoft.Xna.Framework.Input.Keys.Left))
+            if (Keyboard.GetState().IsKeyDown(Keys.A) || Keyboard.GetState().IsKeyDown(Keys.Left))
             {
                 Camera.Yaw += (float)gameTime.ElapsedGameTime.TotalSeconds * 2;
                 Camera.UpdateView();
             }
-            if (Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Microsoft.Xna.Framework.Input.Keys.D) || Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Microsoft.Xna.Framework.Input.Keys.Right))
+            if (Keyboard.GetState().IsKeyDown(Keys.D) || Keyboard.GetState().IsKeyDown(Keys.Right))
             {
                 Camera.Yaw -= (float)gameTime.ElapsedGameTime.TotalSeconds * 2;
                 Camera.UpdateView();
             }
-            if (Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Microsoft.Xna.Framework.Input.Keys.W) || Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Microsoft.Xna.Framework.Input.Keys.Up))
+            if (Keyboard.GetState().IsKeyDown(Keys.W) || Keyboard.GetState().IsKeyDown(Keys.Up))
             {
                 fwdSpeed++;
             }
-            if (Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Microsoft.Xna.Framework.Input.Keys.S) || Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Microsoft.Xna.Framework.Input.Keys.Down))
+            if (Keyboard.GetState().IsKeyDown(Keys.S) || Keyboard.GetState().IsKeyDown(Keys.Down))
             {
                 fwdSpeed--;
             }
-            if (Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Microsoft.Xna.Framework.Input.Keys.Space) && 
+            if (Keyboard.GetState().IsKeyDown(Keys.Space) && 
                 !player.VisibleWeapon.IsInCooldown(gameTime)) 
             {
                 player.VisibleWeapon.Shoot(gameTime, world, player);
             }
-            if (Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Microsoft.Xna.Framework.Input.Keys.Escape))
+            if (Keyboard.GetState().IsKeyDown(Keys.Escape))
             {
                 this.Exit();
             }
